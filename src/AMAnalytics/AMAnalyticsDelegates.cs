@@ -1,0 +1,3 @@
+namespace AMAnalytics {
+  public delegate void EmptyEventHandler ();
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using System;
+namespace SimpleSpritePacker
+{
+    [System.Serializable]
+    public enum SPActionType
+    {
+        Sprite_Add,
+        Sprite_Remove
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+public enum ValueType {
+    Gold,
+    Crystal,
+    InApp
+}
