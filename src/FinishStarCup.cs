@@ -27,6 +27,6 @@ public class FinishStarCup : MonoBehaviour {
         if(value >= 0 && value < starsAndCup.Length)
             image.sprite = starsAndCup[value];
         else
-            throw new System.Exception("Wrong number of stars: " + value + ". Max value is " + starsAndCup.Length);
+            throw new System.Exception("Wrong number of stars: " + value + ". Max value is " + (starsAndCup.Length - 1));
     }
 }

@@ -21,7 +21,7 @@ public class KeyboardKeyEvent : MonoBehaviour
             Input.GetKey(KeyCode.RightControl) ||
             Input.GetMouseButtonDown(0) ||
             Input.GetMouseButtonDown(1) ||
-            Input.GetMouseButtonDown(0)
+            Input.GetMouseButtonDown(2)
         )
             return;
 
