@@ -365,13 +365,13 @@ public class MenuScene
         foreach (var component in t.GetComponents<Component>())
         {
             if (component is CanvasGroup && group.alpha < 1) line += " alpha " + group.alpha.ToString(CultureInfo.InvariantCulture);
-            if (component is Text && ((Text)component).enabled) line += " text \"" + ((Text)component).text + "\"";
-            if (component is Image && ((Image)component).enabled) line += " image " + Describe(((Image)component).sprite, ((Image)component).color);
-            if (component is SpriteRenderer) line += " sprite " + Describe(((SpriteRenderer)component).sprite, ((SpriteRenderer)component).color);
-            if (component is Button) line += " interactable " + ((Button)component).interactable;
-            if (component is WorldButton) line += " interactable " + ((WorldButton)component).interactable;
-            if (component is GridLayoutGroup) line += " cell " + ((GridLayoutGroup)component).cellSize;
-            if (component is Rigidbody2D) line += " velocity " + ((Rigidbody2D)component).velocity;
+            if (component is Text text && text.enabled) line += " text \"" + text.text + "\"";
+            if (component is Image image && image.enabled) line += " image " + Describe(image.sprite, image.color);
+            if (component is SpriteRenderer sprite) line += " sprite " + Describe(sprite.sprite, sprite.color);
+            if (component is Button button) line += " interactable " + button.interactable;
+            if (component is WorldButton worldButton) line += " interactable " + worldButton.interactable;
+            if (component is GridLayoutGroup grid) line += " cell " + grid.cellSize;
+            if (component is Rigidbody2D body) line += " velocity " + body.velocity;
         }
         Console.WriteLine(line);
         for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), indent + "  ");

@@ -40,6 +40,7 @@ namespace UnityEngine
                 foreach (var routine in coroutines.ToArray())
                     if (!routine.Key || !routine.Key.gameObject.activeInHierarchy || !Step(routine.Value))
                         coroutines.Remove(routine);
+                // What was pressed was down for this frame only.
                 Input.NextFrame();
             }
         }
