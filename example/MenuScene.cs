@@ -135,6 +135,7 @@ public class MenuScene
         button.transition = WorldButton.Transition.SpriteSwap;
         button.pressedSprite = new Sprite("button_pressed");
         button.disabledSprite = new Sprite("button_disabled");
+        button.onClick.AddListener(go => shop.OpenPanel());
 
         var variables = Make("GameVariables", canvas).AddComponent<GameVaraibles>();
         variables.LevelLabel = Label("LevelLabel", canvas, "Level 1");

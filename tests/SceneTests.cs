@@ -161,13 +161,11 @@ public class WorldAndInputTests : Play
     }
 
     [Fact]
-    public void AWorldButtonClickReachesItsListeners()
+    public void AWorldButtonClickOpensTheShop()
     {
         Start();
-        int clicks = 0;
-        Get<WorldButton>("WorldButton").onClick.AddListener(go => clicks++);
         Run("frames 1", "click WorldButton");
-        Assert.Equal(1, clicks);
+        Assert.True(Get<StickmanShopPopup>("ShopPopup").isShowing);
         Assert.Equal("button", Get<SpriteRenderer>("WorldButton").sprite.name);
     }
 
