@@ -56,7 +56,7 @@ public class DragNDropObject : MonoBehaviour, IBeginDragHandler, IDragHandler, I
         draggingObject = gameObject;
         // The slot we start from stays the target unless a placeholder's OnDrop replaces it; null
         // means the object returns to no slot.
-        currentPlaceholder = transform.parent.GetComponent<DragNDropPlaceholder>();
+        currentPlaceholder = transform.parent != null ? transform.parent.GetComponent<DragNDropPlaceholder>() : null;
 
         initScale = transform.localScale;
         if (currentPlaceholder != null)
@@ -66,11 +66,11 @@ public class DragNDropObject : MonoBehaviour, IBeginDragHandler, IDragHandler, I
             transform.SetParent(transform.root, true);
         }
 
-        if (bc)
+        if (bc && transform.parent != null)
         {
-            // Divides by the new parent's lossy scale so the object keeps its size on screen after
-            // reparenting, e.g. a local scale of 1 under a parent scaled 2 becomes 0.5.
-            tempV3 = transform.localScale;
+            // Divides the world scale by the new parent's lossy scale so the object keeps its size on
+            // screen after reparenting, e.g. a world scale of 1 under a parent scaled 2 becomes 0.5.
+            tempV3 = transform.lossyScale;
             tempV3.x /= transform.parent.lossyScale.x;
             tempV3.y /= transform.parent.lossyScale.y;
             tempV3.z /= transform.parent.lossyScale.z;

@@ -79,7 +79,7 @@ public class WorldButton : MonoBehaviour, IPointerDownHandler, IPointerClickHand
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (interactable)
+        if (interactable && pressed)
             ButtonClick();
     }
 

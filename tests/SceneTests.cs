@@ -106,6 +106,18 @@ public class DragAndDropTests : Play
         Get<DragNDropPlaceholder>("SlotA").allowMultipleObjects = true;
         Run("drag Item SlotA");
         Assert.Same(Get<Transform>("SlotA"), Get<Transform>("Item").parent);
+
+        // A world item keeps its size on screen while dragged, under a scaled parent and from the scene root.
+        var worldItem = Get<Transform>("WorldItem");
+        var sizeWhileDragged = Vector3.zero;
+        Get<DragNDropObject>("WorldItem").onDragStarted.AddListener(() => sizeWhileDragged = worldItem.lossyScale);
+        Get<Transform>("Scene").localScale = new Vector3(2, 2, 2);
+        Run("drag WorldItem SlotB");
+        Assert.Equal(new Vector3(2, 2, 2), sizeWhileDragged);
+        worldItem.SetParent(null, true);
+        sizeWhileDragged = Vector3.zero;
+        Run("drag WorldItem SlotB");
+        Assert.Equal(new Vector3(2, 2, 2), sizeWhileDragged);
     }
 }
 
@@ -185,6 +197,13 @@ public class WorldAndInputTests : Play
         Assert.Equal(0.9f, button.transform.localScale.x, 4);
         button.OnPointerClick(null);
         Assert.Equal(1f, button.transform.localScale.x, 4);
+        int clicks = 0;
+        button.onClick.AddListener(go => clicks++);
+        button.OnPointerDown(null);
+        button.OnPointerExit(null);
+        button.OnPointerClick(null);
+        Assert.Equal(1f, button.transform.localScale.x, 4);
+        Assert.Equal(1, clicks);
 
         button.transition = WorldButton.Transition.None;
         button.OnPointerDown(null);
@@ -197,8 +216,7 @@ public class WorldAndInputTests : Play
         button.transition = WorldButton.Transition.SpriteSwap;
         button.interactable = false;
         Assert.Equal("button_disabled", renderer.sprite.name);
-        int clicks = 0;
-        button.onClick.AddListener(go => clicks++);
+        clicks = 0;
         Run("click WorldButton");
         Assert.Equal(0, clicks);
     }
