@@ -82,10 +82,10 @@ public class AmazonIAP : MonoBehaviour
         AMEvents.Ad.CrossClicked += CrossClickedHandler;
     }
 
-    public void InitShopPopup(StickmanShopPopup shopPopup, InAppButtonScript[] сonsumableButtons, InAppButtonScript[] nonConsumableButtons, PurchaceMessagePopup messagePopup, PopupPanel purchaseProgressPopup, Button restorePurchaseButton)
+    public void InitShopPopup(StickmanShopPopup shopPopup, InAppButtonScript[] consumableButtons, InAppButtonScript[] nonConsumableButtons, PurchaceMessagePopup messagePopup, PopupPanel purchaseProgressPopup, Button restorePurchaseButton)
     {
         this.shopPopup = shopPopup;
-        consumableButtons = сonsumableButtons;
+        this.consumableButtons = consumableButtons;
         this.nonConsumableButtons = nonConsumableButtons;
         this.messagePopup = messagePopup;
         this.purchaseProgress = purchaseProgressPopup;

@@ -150,10 +150,10 @@ public class AmazonInAppShop : MonoBehaviour
         Ad.FinishDisableAd += DisableAdHanlder;
     }
 
-    public void InitShopPopup(StickmanShopPopup shopPopup, InAppButtonScript[] сonsumableButtons, InAppButtonScript[] nonConsumableButtons, PurchaceMessagePopup messagePopup, PopupPanel purchaseProgressPopup, Button restorePurchaseButton)
+    public void InitShopPopup(StickmanShopPopup shopPopup, InAppButtonScript[] consumableButtons, InAppButtonScript[] nonConsumableButtons, PurchaceMessagePopup messagePopup, PopupPanel purchaseProgressPopup, Button restorePurchaseButton)
     {
         this.shopPopup = shopPopup;
-        consumablePurchaseButton = сonsumableButtons;
+        consumablePurchaseButton = consumableButtons;
         nonConsumableButton = nonConsumableButtons;
         this.messagePopup = messagePopup;
         purchaseProgress = purchaseProgressPopup;

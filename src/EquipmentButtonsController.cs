@@ -71,8 +71,8 @@ public class EquipmentButtonsController : MonoBehaviour
         if (dictionaryInited) return;
 
         iconsDictionary = new Dictionary<string, Sprite>(weaponIcons.Length + helmetIcons.Length + shieldIcons.Length + bodyClothIcons.Length + bootsIcons.Length);
-        Sprite[][] arr = { weaponIcons, helmetIcons, shieldIcons, bodyClothIcons, bootsIcons };
-        foreach (var iconsArray in arr)
+        Sprite[][] iconArrays = { weaponIcons, helmetIcons, shieldIcons, bodyClothIcons, bootsIcons };
+        foreach (var iconsArray in iconArrays)
             foreach (var icon in iconsArray)
             {
                 try

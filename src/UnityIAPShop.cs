@@ -82,11 +82,11 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 	private IStoreController controller;                     
 	private IExtensionProvider extensions;                   
 	
-	public void InitShopPopup( StickmanShopPopup shopPopup, InAppButtonScript[] сonsumableButtons, 
+	public void InitShopPopup( StickmanShopPopup shopPopup, InAppButtonScript[] consumableButtons, 
 		                       InAppButtonScript[] nonConsumableButtons, PurchaceMessagePopup messagePopup,
 		                       PopupPanel purchaseProgressPopup, Button restorePurchaseButton) {
 		this.shopPopup             = shopPopup;
-		this.consumableButtons     = сonsumableButtons;
+		this.consumableButtons     = consumableButtons;
 		this.nonConsumableButtons  = nonConsumableButtons;
 		this.messagePanel          = messagePopup;
 		this.purchaseProgress      = purchaseProgressPopup;
