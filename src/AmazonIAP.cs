@@ -74,7 +74,7 @@ public class AmazonIAP : MonoBehaviour
             skusInput.Skus.Add(idAmazonNonConsumable[i]);
         }
 
-        RequestOutput requestOutput = iapService.GetProductData(skusInput);
+        iapService.GetProductData(skusInput);
 
         addButtonListeners();
 
@@ -176,8 +176,8 @@ public class AmazonIAP : MonoBehaviour
                     purchaseProgress.OpenPanel();
                     Debug.Log("SKU = " + idAmazonConsumable[index]);
                     SkuInput skuInput = new SkuInput();
-                    skuInput.Sku = idAmazonConsumable[index].ToString();
-                    RequestOutput requestOutput = iapService.Purchase(skuInput);
+                    skuInput.Sku = idAmazonConsumable[index];
+                    iapService.Purchase(skuInput);
                     AnalytiAll.EventManager.ButtonClick(string.Format("Inapp_item_button_click.{0}", idAmazonConsumable[index]));
                 }
                 else
@@ -201,8 +201,8 @@ public class AmazonIAP : MonoBehaviour
                     print("tiknul na noads");
                     Debug.Log("SKU = " + idAmazonNonConsumable[index]);
                     SkuInput skuInput = new SkuInput();
-                    skuInput.Sku = idAmazonNonConsumable[index].ToString();
-                    RequestOutput requestOutput = iapService.Purchase(skuInput);
+                    skuInput.Sku = idAmazonNonConsumable[index];
+                    iapService.Purchase(skuInput);
                     AnalytiAll.EventManager.ButtonClick(string.Format("Inapp_item_button_click.{0}", idAmazonNonConsumable[index]));
                 }
                 else
@@ -347,7 +347,7 @@ public class AmazonIAP : MonoBehaviour
     {
         ResetInput resetInput = new ResetInput();
         resetInput.Reset = true;
-        RequestOutput requestOutput = iapService.GetPurchaseUpdates(resetInput);
+        iapService.GetPurchaseUpdates(resetInput);
     }
     public void EventHadlerRestorePurchases(GetPurchaseUpdatesResponse purchasesUpdates)
     {

@@ -107,7 +107,7 @@ public class AmazonInAppShop : MonoBehaviour
         {
             skusInput.Skus.Add(idAmazonNonConsumable[i]);
         }
-        RequestOutput getProductRequestOutput = iapService.GetProductData(skusInput);
+        iapService.GetProductData(skusInput);
 
         for (int i = 0; i < consumablePurchaseButton.Length; i++)
         {
@@ -117,9 +117,9 @@ public class AmazonInAppShop : MonoBehaviour
             {
                 Debug.Log("SKU = " + idAmazonConsumable[j]);
                 SkuInput skuInput = new SkuInput();
-                skuInput.Sku = idAmazonConsumable[j].ToString();
+                skuInput.Sku = idAmazonConsumable[j];
 
-                RequestOutput purchaseRequestOutput = iapService.Purchase(skuInput);
+                iapService.Purchase(skuInput);
                 EventManager.ButtonClick(string.Format("Inapp_item_button_click.{0}", consumableID[j]));                
             });
         }
@@ -131,9 +131,9 @@ public class AmazonInAppShop : MonoBehaviour
             {
                 Debug.Log("SKU = " + idAmazonNonConsumable[j]);
                 SkuInput skuInput = new SkuInput();
-                skuInput.Sku = idAmazonNonConsumable[j].ToString();
+                skuInput.Sku = idAmazonNonConsumable[j];
 
-                RequestOutput purchaseRequestOutput = iapService.Purchase(skuInput);
+                iapService.Purchase(skuInput);
                 EventManager.ButtonClick(string.Format("Inapp_item_button_click.{0}", nonConsumableID[j]));                
             });
         }
@@ -194,9 +194,9 @@ public class AmazonInAppShop : MonoBehaviour
                         purchaseProgress.OpenPanel();
                         Debug.Log("SKU = " + idAmazonConsumable[j]);
                         SkuInput skuInput = new SkuInput();
-                        skuInput.Sku = idAmazonConsumable[j].ToString();
+                        skuInput.Sku = idAmazonConsumable[j];
 
-                        RequestOutput purchaseRequestOutput = iapService.Purchase(skuInput);
+                        iapService.Purchase(skuInput);
                         EventManager.ButtonClick(string.Format("Inapp_item_button_click.{0}", consumableID[j]));
 
                     }
@@ -219,9 +219,9 @@ public class AmazonInAppShop : MonoBehaviour
                         purchaseProgress.OpenPanel();
                         Debug.Log("SKU = " + idAmazonNonConsumable[j]);
                         SkuInput skuInput = new SkuInput();
-                        skuInput.Sku = idAmazonNonConsumable[j].ToString();
+                        skuInput.Sku = idAmazonNonConsumable[j];
 
-                        RequestOutput purchaseRequestOutput = iapService.Purchase(skuInput);
+                        iapService.Purchase(skuInput);
                         EventManager.ButtonClick(string.Format("Inapp_item_button_click.{0}", nonConsumableID[j]));
 
                     }
@@ -308,7 +308,6 @@ public class AmazonInAppShop : MonoBehaviour
         string skuUserPurchased = args.PurchaseReceipt.Sku;
         string itemType = args.PurchaseReceipt.ProductType;
         string status = args.Status;
-        bool responceIsOk = true;
         int indexConsumable = -1;
         int indexNonConsumable = -1;
 
@@ -386,7 +385,6 @@ public class AmazonInAppShop : MonoBehaviour
         {
             ShowPurchaseFailedMessage();
             EventManager.InappPurchaseFailed(pId);
-            responceIsOk = false;
         }
     }
 
@@ -520,7 +518,7 @@ public class AmazonInAppShop : MonoBehaviour
     {
         ResetInput resetInput = new ResetInput();
         resetInput.Reset = false;
-        RequestOutput getPurchaseUpdatesRequestOutput = iapService.GetPurchaseUpdates(resetInput);
+        iapService.GetPurchaseUpdates(resetInput);
     }
 
     void OnDestroy()

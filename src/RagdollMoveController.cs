@@ -46,9 +46,8 @@ public class RagdollMoveController : MonoBehaviour {
         {
             return savedSpeed;
         }
-        float speed = parameterSpeed;
         savedParameterSpeed = parameterSpeed;
-        savedSpeed = speed;
+        savedSpeed = parameterSpeed;
         return savedSpeed;
 }
 }

@@ -181,8 +181,6 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 	}
 
 	private void ProcessConsumableProduct( int consumableIndex ) {
-		bool validProductIndex = true;
-		
 		switch ( consumableIndex ) {
 			case 0: {
 				PlayerStickmanProfile.AddCrystal(20);
@@ -203,7 +201,6 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 			}
 				
 			default: {
-				validProductIndex = false;
 				Debug.LogError("Incorrect consumable product index! [" + consumableIndex + "]");
 				break;
 			}
@@ -211,8 +208,6 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 	}
 
 	private void ProcessNonConsumableProduct( int nonConsumableIndex ) {
-		bool validProductIndex = true;
-		
 		switch ( nonConsumableIndex ) {
 
 			case 0: {
@@ -222,7 +217,6 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 			}
 			
 			default: {
-				validProductIndex = false;
 				Debug.LogError("Incorrect non-consumable product index! [" + nonConsumableIndex + "]");
 				break;
 			}
@@ -231,8 +225,6 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 	}
 
 	private void ProcessSubscriptionProduct( int subscriptionIndex ) {
-		bool validProductIndex = true;
-		
 		switch ( subscriptionIndex ) {
 			case 0: {
 				Debug.Log("Subscription Product #1 unlocked!");
@@ -240,7 +232,6 @@ public class UnityIAPShop : MonoBehaviour, IStoreListener {
 			}
 			
 			default: {
-				validProductIndex = false;
 				Debug.LogError("Incorrect subscription product index! [" + subscriptionIndex + "]");
 				break;
 			}
